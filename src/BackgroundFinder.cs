@@ -1,0 +1,9 @@
+namespace Obnolin
+{
+    class BackgroundFinder
+    {
+        public BackgroundFinder()
+        {
+        }
+    }
+}
