@@ -41,8 +41,8 @@ namespace Obnolin
         public const string TIMER_TYPE = "timerType";
         public const string SELECTED_TIME_VALUE = "selectedTimeValue";
         public const string SHOW_MENU_BAR_ITEM = "showMenuBarItem";
-        public const string UPDATE_CHECK = "updatecheck";
-        public const string UUID = "UUID";
+        public const string UPDATE_CHECK = "updateCheck";
+        public const string UUID = "uuid";
         public const string DATABASE_NAME = "dt.s3db";
         /// <summary>
         /// Absolute path to a developer copy of the database; it depends on that folder existing on

@@ -210,8 +210,9 @@ namespace Obnolin {
 			lastFetched = DateTime.Now;
 
 			// The row is matched by url. If no feed row has this url, nothing is updated and no
-			// error is raised.
-			using (SQLiteConnection connection = Model.connection) {
+			// error is raised. The connection is shared, so it is not disposed here.
+			SQLiteConnection connection = Model.connection;
+			{
 				using (SQLiteCommand modify = connection.CreateCommand()) {
 					modify.CommandText = "update feeds set lastFetched = ?, backgrounds = ? where url = ?";
 					modify.Parameters.Add("@lastFetched", DbType.DateTime).Value = lastFetched;

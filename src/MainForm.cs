@@ -21,6 +21,7 @@ public class MainForm : Form
 	{
 		Visible = false;
 		thisType = GetType();
+		owner = this;
 		
 		//
 		// The InitializeComponent() call is required for Windows Forms designer support.
@@ -611,6 +612,11 @@ public class MainForm : Form
 		// Does nothing until the constructor has set thisType. The icon is loaded as a resource
 		// relative to that type.
 		if (thisType != null && !string.IsNullOrEmpty(iconName)) {
+			// Downloads run on worker threads; the icon belongs to the form's thread.
+			if (owner.InvokeRequired) {
+				owner.BeginInvoke(new Action<string>(setTaskBarIcon), iconName);
+				return;
+			}
 			taskbarIcon.Icon = new Icon(thisType, iconName);
 		}
 	}
@@ -1009,6 +1015,7 @@ public class MainForm : Form
 	public static ContextMenuStrip taskbarMenu = null;
 	
 	private static Type thisType = null;
+	private static MainForm owner = null;
 	private static bool activeIconDisplayed = false;
 	
 	private System.ComponentModel.IContainer components = null;
