@@ -20,6 +20,7 @@ namespace Obnolin
     {
         private string outputFilePath;
         private object padlock = new object();
+        private int previousBG;
 
         public Background firstDisplay
         {
@@ -65,7 +66,7 @@ namespace Obnolin
                 if  (Count <= i)
                 {
                     // Add ignores null, so a missing background leaves fewer items than screens,
-                    // and firstDisplay may be null on the line below.
+                    // and firstDisplay may be null below.
                     Add(b);
                 }
                 else
@@ -73,8 +74,11 @@ namespace Obnolin
                     List[i] = b;
                 }
             }
-            // Side effect: building a collection updates and saves the persisted active id.
-            Program.def.activeBG = this.firstDisplay.bg_id;
+            // Side effect: building a collection updates and saves the persisted active id (0, so
+            // the rotation advances, when there is no background); the id it replaces is kept for
+            // the comparison in setBackground.
+            previousBG = Program.def.activeBG;
+            Program.def.activeBG = (this.firstDisplay == null ? 0 : this.firstDisplay.bg_id);
         }
 
         public BackgroundCollection()
@@ -423,13 +427,13 @@ namespace Obnolin
                         }
                         // A Twitter update is posted only when the primary image has changed since
                         // the last set.
-                        if (Program.def.backgrounds.firstDisplay != null && Program.def.activeBG != Program.def.backgrounds.firstDisplay.bg_id)
+                        if (Program.def.backgrounds.firstDisplay != null && previousBG != Program.def.backgrounds.firstDisplay.bg_id)
                         {
                             Twitterer.update("Now using '" + firstDisplay.menuDescription + "' from Obnolin as my wallpaper... " + firstDisplay.artistUrl);
                         }
-                        // Updated after the comparison above; if it were moved earlier, the tweet
-                        // would never fire.
-                        Program.def.activeBG = Program.def.backgrounds.firstDisplay.bg_id;
+                        // Updated after the comparison above, so setting the same image again does
+                        // not post again.
+                        previousBG = Program.def.activeBG = Program.def.backgrounds.firstDisplay.bg_id;
                         Program.def.currentBmpFile = bmpPath();
                         success = true;
                     }

@@ -90,13 +90,13 @@ namespace Obnolin {
         }
 
         public static Background setNextBackground(Direction direction) {
-            return setNextBackground(Program.def.backgrounds.firstDisplay, direction);
+            return setNextBackground(Program.def.backgrounds == null ? null : Program.def.backgrounds.firstDisplay, direction);
         }
 
         public static Background setNextBackground(Background currentBackground, Direction direction) {
             // With separate pictures per screen, going forward shifts the collection by one,
             // reusing Item(1) as the first display rather than querying a new picture.
-            if (direction == Direction.Next && !Program.def.sameImageAllScreens && Program.def.backgrounds.Count > 1) {
+            if (direction == Direction.Next && !Program.def.sameImageAllScreens && Program.def.backgrounds != null && Program.def.backgrounds.Count > 1) {
                 Program.def.backgrounds = new BackgroundCollection(Program.def.backgrounds.Item(1), Program.def.sameImageAllScreens);
             } else {
                 Program.def.backgrounds = new BackgroundCollection(getNextBackground(currentBackground, direction), 

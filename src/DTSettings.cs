@@ -189,8 +189,14 @@ namespace Obnolin
                     if (this.activeBG == 0)
                     {
                         // Zero is the "no background chosen yet" default, so the first read picks
-                        // the next image from the model.
-                        activeBG = Model.getNextImageId(null, Direction.Next);
+                        // the next image from the model; with none to pick, it stays at zero.
+                        try
+                        {
+                            activeBG = Model.getNextImageId(null, Direction.Next);
+                        }
+                        catch (DttNeedsRandomizationException)
+                        {
+                        }
                     }
                     if (this.activeBG > 0)
                     {

@@ -177,7 +177,7 @@ namespace Obnolin {
                 Program.def.nextFeedUpdate = DateTime.Now.AddHours(8);
                 Program.def.statusMessage = "Feed update completed " + DateTime.Now.ToString();
 
-                if (Program.def.backgrounds.firstDisplay != null) {
+                if (Program.def.backgrounds != null && Program.def.backgrounds.firstDisplay != null) {
                     if (Program.def.firstRun) {
                         Wallpaper.Clear();
                         Program.def.firstRun = false;

@@ -704,7 +704,7 @@ public class MainForm : Form
 		pauseToolStripMenuItem.Checked = Program.def.pausedFlag;
 		pauseToolStripMenuItem.Enabled = !DTSettings.isRemoteSession;
 		
-		// The NotifyIcon Click event delivers MouseEventArgs, which is what makes this cast hold.
+		// The handler is joined to NotifyIcon.MouseClick, whose MouseEventArgs make this cast hold.
 		if (((MouseEventArgs)e).Button == MouseButtons.Right)
 		{
 			// The menu is locked while preferences are open or a download is running.
@@ -1146,7 +1146,7 @@ public class MainForm : Form
 		this.notifyIcon.Text = "Obnolin";
 		this.notifyIcon.Visible = true;
 		this.notifyIcon.MouseMove += new System.Windows.Forms.MouseEventHandler(this.notifyIcon_MouseMove);
-		this.notifyIcon.Click += new System.EventHandler(this.notifyIcon_Click);
+		this.notifyIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon_Click);
 		this.notifyIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon_MouseDoubleClick);
 		// 
 		// iconContextMenu
@@ -1452,6 +1452,7 @@ public class MainForm : Form
 		this.checkNowButton.Size = new System.Drawing.Size(106, 23);
 		this.checkNowButton.TabIndex = 29;
 		this.checkNowButton.Text = "Check for Updates";
+		this.checkNowButton.Click += new System.EventHandler(this.checkNowButton_Click);
 		// 
 		// checkForUpdatesCheckbox
 		// 
@@ -1463,6 +1464,7 @@ public class MainForm : Form
 		this.checkForUpdatesCheckbox.TabIndex = 28;
 		this.checkForUpdatesCheckbox.Text = "Automatically check for updates";
 		this.checkForUpdatesCheckbox.UseVisualStyleBackColor = false;
+		this.checkForUpdatesCheckbox.CheckedChanged += new System.EventHandler(this.checkForUpdatesCheckbox_CheckedChanged);
 		// 
 		// feedsTab
 		// 

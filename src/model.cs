@@ -427,7 +427,7 @@ namespace Obnolin
             {
                 // When no candidate is left, all next links are cleared so later calls can find
                 // images again, and the caller still gets an exception for this call.
-                randomize();
+                exec("update backgrounds set next_id = 0");
                 throw new DttNeedsRandomizationException("No candidate images were found, you should randomize", null);
             }
 
@@ -576,10 +576,10 @@ namespace Obnolin
                         ++statsPosted;
 
 
-                        // A batch is sent only once statsPosted exceeds NUM_STATS_TO_POST, so each
-                        // request carries 21 rows, not 20; rows left over when the reader runs out
-                        // are never sent and stay at uploaded = 0 for the next call.
-                        if( statsPosted > statsToPost )
+                        // A batch is sent once statsPosted reaches NUM_STATS_TO_POST; rows left over
+                        // when the reader runs out are not sent and stay at uploaded = 0 for the
+                        // next call.
+                        if( statsPosted >= statsToPost )
                         {
                             // Without a connection the loop stops before any request, leaving
                             // every unsent row at uploaded = 0.
