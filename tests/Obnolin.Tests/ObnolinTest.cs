@@ -1,0 +1,131 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Obnolin.Tests
+{
+    // Each test starts from default settings, an empty database and cache, online through the
+    // stand-in server (tests/run.sh starts it and names it in http_proxy).
+    public abstract class ObnolinTest
+    {
+        protected static readonly string Proxy = Environment.GetEnvironmentVariable("http_proxy");
+        static readonly string serverLog = Environment.GetEnvironmentVariable("OBNOLIN_SERVER_LOG");
+        readonly long serverLogStart;
+
+        protected ObnolinTest()
+        {
+            Environment.SetEnvironmentVariable("http_proxy", Proxy);
+            Program.def = new DTSettings();
+            Program.def.Reset();
+            foreach (string table in new[] { "feeds", "backgrounds", "statistics", "selections" })
+            {
+                Model.exec("delete from " + table);
+            }
+            foreach (string file in Directory.GetFiles(Program.def.imageCacheFolder))
+            {
+                File.Delete(file);
+            }
+            serverLogStart = new FileInfo(serverLog).Length;
+        }
+
+        // The requests the stand-in server answered since the test began.
+        protected string[] Requests(string containing)
+        {
+            using (FileStream log = new FileStream(serverLog, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                log.Seek(serverLogStart, SeekOrigin.Begin);
+                return new StreamReader(log).ReadToEnd().Split('\n').Where(l => l.Contains(containing)).ToArray();
+            }
+        }
+
+        protected static void Offline()
+        {
+            Environment.SetEnvironmentVariable("http_proxy", null);
+        }
+
+        // The feed update as the program runs it, waited for.
+        protected static void UpdateFeeds()
+        {
+            FeedsController.updateFeedsInBackground();
+            WaitFor(() => (Program.def.statusMessage ?? "").StartsWith("Feed update completed"));
+        }
+
+        protected static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 600 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            Assert.True(condition());
+        }
+
+        protected static object Scalar(string sql)
+        {
+            SQLiteCommand command = Model.connection.CreateCommand();
+            command.CommandText = sql;
+            return command.ExecuteScalar();
+        }
+
+        protected static long Count(string sql)
+        {
+            return (long)Scalar("select count(*) " + sql);
+        }
+
+        // What the stand-in for user32 recorded as the desktop's wallpaper.
+        protected static string DesktopWallpaper()
+        {
+            return File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "desktop-wallpaper.txt")).Trim();
+        }
+
+        protected static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        protected static void Call(object o, string name, params object[] args)
+        {
+            try
+            {
+                o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        // Answers the next message box whose title starts with title by clicking button, as a
+        // user would; the returned function tells whether it was answered.
+        protected static Func<bool> Answer(string title, string button)
+        {
+            bool answered = false;
+            Thread answerer = new Thread(() =>
+            {
+                for (int i = 0; i < 300 && !answered; i++)
+                {
+                    Thread.Sleep(100);
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        Button b = form.Controls.OfType<Button>().FirstOrDefault(c => c.Text == button);
+                        if (form.Text.StartsWith(title) && b != null)
+                        {
+                            form.BeginInvoke((MethodInvoker)b.PerformClick);
+                            answered = true;
+                        }
+                    }
+                }
+            });
+            answerer.IsBackground = true;
+            answerer.Start();
+            return () => answered;
+        }
+    }
+}
