@@ -19,11 +19,21 @@ namespace Obnolin.Tests
         static readonly string serverLog = Environment.GetEnvironmentVariable("OBNOLIN_SERVER_LOG");
         readonly long serverLogStart;
 
+        static ObnolinTest()
+        {
+            // the program's log, as Program.Main writes it
+            System.Diagnostics.Trace.AutoFlush = true;
+            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(DTSettings.logFile));
+        }
+
         protected ObnolinTest()
         {
             Environment.SetEnvironmentVariable("http_proxy", Proxy);
+            foreach (string settings in Directory.GetFiles(Environment.GetEnvironmentVariable("HOME"), "user.config", SearchOption.AllDirectories))
+            {
+                File.Delete(settings);
+            }
             Program.def = new DTSettings();
-            Program.def.Reset();
             foreach (string table in new[] { "feeds", "backgrounds", "statistics", "selections" })
             {
                 Model.exec("delete from " + table);
@@ -54,7 +64,9 @@ namespace Obnolin.Tests
         protected static void UpdateFeeds()
         {
             FeedsController.updateFeedsInBackground();
-            WaitFor(() => (Program.def.statusMessage ?? "").StartsWith("Feed update completed"));
+            FieldInfo worker = typeof(FeedsController).GetField("staticBackgroundThread", BindingFlags.NonPublic | BindingFlags.Static);
+            WaitFor(() => worker.GetValue(null) == null);
+            Assert.StartsWith("Feed update completed", Program.def.statusMessage);
         }
 
         protected static void WaitFor(Func<bool> condition)
@@ -100,6 +112,20 @@ namespace Obnolin.Tests
             {
                 throw e.InnerException;
             }
+        }
+
+        // Raises a control's Click as a click of the user's does.
+        protected static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        // A tray menu entry for an image, as MainForm.notifyIcon_Click builds them.
+        internal static ToolStripMenuItem ImageItem(Background b)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem();
+            item.Tag = b;
+            return item;
         }
 
         // Answers the next message box whose title starts with title by clicking button, as a

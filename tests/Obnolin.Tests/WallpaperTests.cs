@@ -1,0 +1,69 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Obnolin.Tests
+{
+    public class WallpaperTests : ObnolinTest
+    {
+        [Fact]
+        public void SettingTheWallpaperComposesOneBitmapOverAllScreensAndRecordsIt()
+        {
+            UpdateFeeds();
+
+            string bmp = DesktopWallpaper();
+            Assert.Equal(Program.def.currentBmpFile, bmp);
+            using (Bitmap b = new Bitmap(bmp))
+            {
+                Assert.Equal(SystemInformation.VirtualScreen.Size, b.Size);
+            }
+            int shown = Program.def.backgrounds.firstDisplay.bg_id;
+            Assert.Equal(shown, Program.def.activeBG);
+            Assert.NotNull(Scalar("select lastseendate from backgrounds where id = " + shown));
+            Assert.True(Count("from statistics where uploaded = 0 and background_id = " + shown) > 0);
+        }
+
+        [Fact]
+        public void AFlaggedImageIsFlipped()
+        {
+            UpdateFeeds();
+            // 202 runs from red on the left to yellow on the right
+            Program.def.backgrounds = new BackgroundCollection(202, true);
+            Assert.True(Program.def.backgrounds.setBackground());
+
+            using (Bitmap b = new Bitmap(DesktopWallpaper()))
+            {
+                Assert.True(b.GetPixel(10, 400).G > b.GetPixel(1270, 400).G);
+            }
+        }
+
+        [Fact]
+        public void EachScreenShowsTheSameImageOrADifferentOne()
+        {
+            UpdateFeeds();
+            Assert.Equal(2, Screen.AllScreens.Length);
+
+            BackgroundCollection same = new BackgroundCollection(301, true);
+            Assert.Equal(301, same.Item(1).bg_id);
+
+            Program.def.sameImageAllScreens = false;
+            BackgroundCollection different = new BackgroundCollection(301, Program.def.sameImageAllScreens);
+            Assert.Equal(2, different.Count);
+            Assert.NotEqual(301, different.Item(1).bg_id);
+        }
+
+        [Fact]
+        public void AChangeOfDisplaySettingsComposesTheWallpaperAgain()
+        {
+            UpdateFeeds();
+            MainForm form = new MainForm();
+            File.Delete(Program.def.currentBmpFile);
+
+            Call(form, "SystemEvents_DisplaySettingsChanged", null, EventArgs.Empty);
+
+            Assert.True(File.Exists(DesktopWallpaper()));
+        }
+    }
+}
