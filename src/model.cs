@@ -293,6 +293,8 @@ namespace Obnolin
         public static void randomize()
         {
             exec("update backgrounds set next_id = 0");
+            // The collection in memory still holds the old links; it is read again.
+            Program.def.backgrounds = null;
             
             BackgroundsController.setNextBackground(Direction.Next);
         }
