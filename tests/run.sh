@@ -12,6 +12,5 @@ trap 'kill $server_pid $xvfb_pid 2>/dev/null' EXIT
 export DISPLAY=:92
 export NUGET_PACKAGES=${NUGET_PACKAGES:-$HOME/.nuget/packages} DOTNET_CLI_HOME=${DOTNET_CLI_HOME:-$HOME}
 export HOME=$(mktemp -d)
-export LD_LIBRARY_PATH=$PWD/tests/Obnolin.Tests/bin/Debug/net48${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}
 sleep 1
 dotnet test tests/Obnolin.Tests --no-build "$@"

@@ -24,6 +24,8 @@ namespace Obnolin.Tests
             // the program's log, as Program.Main writes it
             System.Diagnostics.Trace.AutoFlush = true;
             System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(DTSettings.logFile));
+            // Tests run on several threads; the workers' events are not handed to one of them.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
         }
 
         protected ObnolinTest()
@@ -34,6 +36,8 @@ namespace Obnolin.Tests
                 File.Delete(settings);
             }
             Program.def = new DTSettings();
+            // no feed update falls due while a test runs
+            Program.def.nextFeedUpdate = DateTime.Now.AddHours(1);
             foreach (string table in new[] { "feeds", "backgrounds", "statistics", "selections" })
             {
                 Model.exec("delete from " + table);
