@@ -19,11 +19,17 @@ namespace Obnolin.Tests
         static readonly string serverLog = Environment.GetEnvironmentVariable("OBNOLIN_SERVER_LOG");
         readonly long serverLogStart;
 
+        // The program's log, as Program.Main writes it.
+        protected static void OpenLog()
+        {
+            System.Diagnostics.Trace.AutoFlush = true;
+            System.Diagnostics.Trace.Listeners.Clear();
+            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(DTSettings.logFile));
+        }
+
         static ObnolinTest()
         {
-            // the program's log, as Program.Main writes it
-            System.Diagnostics.Trace.AutoFlush = true;
-            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(DTSettings.logFile));
+            OpenLog();
             // Tests run on several threads; the workers' events are not handed to one of them.
             WindowsFormsSynchronizationContext.AutoInstall = false;
         }

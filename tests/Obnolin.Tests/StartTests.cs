@@ -71,8 +71,10 @@ namespace Obnolin.Tests
                 second.Start();
                 Assert.True(second.Join(10000));
             }
-            // Program.Main's first line; the tests' forms belong to several threads
+            // Program.Main's first lines set this and remove the log; the tests' forms belong to
+            // several threads, and they log on in a new file
             Control.CheckForIllegalCrossThreadCalls = false;
+            OpenLog();
         }
 
         [Fact]

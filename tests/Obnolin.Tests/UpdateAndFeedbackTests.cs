@@ -48,7 +48,7 @@ namespace Obnolin.Tests
         [Fact]
         public void FeedbackIsSentWithTheLogAndABadAddressSendsNothing()
         {
-            File.AppendAllText(DTSettings.logFile, "a line of the log\n");
+            DTSettings.log("a line of the log");
             FeedbackForm feedback = FeedbackForm.GetInstance(new InvalidOperationException("it broke"));
             TextBox email = Field<TextBox>(feedback, "emailTextBox");
             Button send = Field<Button>(feedback, "sendButton");
