@@ -130,6 +130,15 @@ namespace Obnolin.Tests
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
 
+        // A click on the tray icon, raised as Mono raises it: Click with plain EventArgs, then
+        // MouseClick.
+        protected static void TrayClick(MainForm form, MouseButtons button)
+        {
+            NotifyIcon icon = Field<NotifyIcon>(form, "notifyIcon");
+            typeof(NotifyIcon).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(icon, new object[] { EventArgs.Empty });
+            typeof(NotifyIcon).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(icon, new object[] { new MouseEventArgs(button, 1, 0, 0, 0) });
+        }
+
         // A tray menu entry for an image, as MainForm.notifyIcon_Click builds them.
         internal static ToolStripMenuItem ImageItem(Background b)
         {

@@ -60,7 +60,7 @@ namespace Obnolin.Tests
             MainForm form = new MainForm();
             ContextMenuStrip menu = Field<ContextMenuStrip>(form, "iconContextMenu");
 
-            Call(form, "notifyIcon_Click", null, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+            TrayClick(form, MouseButtons.Right);
 
             Assert.Equal(Program.def.backgrounds.firstDisplay.menuDescription, menu.Items[0].Text);
             Assert.Equal("Next Background", menu.Items[Program.def.backgrounds.Count].Text);

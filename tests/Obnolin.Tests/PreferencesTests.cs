@@ -12,7 +12,7 @@ namespace Obnolin.Tests
         {
             UpdateFeeds();
             MainForm form = new MainForm();
-            Call(form, "notifyIcon_Click", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+            TrayClick(form, MouseButtons.Left);
             Assert.True(form.Visible);
             Field<CheckBox>(form, "startAtLoginCheckbox").Checked = true;
             Field<CheckBox>(form, "autoChangeCheckbox").Checked = true;
