@@ -266,10 +266,10 @@ namespace Obnolin {
             get {
                 // The serial is preferred. Without one, a uuid is generated once and saved to
                 // settings, so every rating from this install carries the same issuer.
-                if (Program.def.serial != null)
+                if (!string.IsNullOrEmpty(Program.def.serial))
                     return Program.def.serial;
                 else {
-                    if (Program.def.uuid == null) {
+                    if (string.IsNullOrEmpty(Program.def.uuid)) {
                         Program.def.uuid = System.Guid.NewGuid().ToString();
                         Program.def.Save();
                     }

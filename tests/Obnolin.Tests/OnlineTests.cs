@@ -14,8 +14,11 @@ namespace Obnolin.Tests
             UpdateFeeds();
             MainForm form = new MainForm();
             Background shown = Program.def.backgrounds.firstDisplay;
+            // as the preferences' Save leaves it: no serial entered
+            Program.def.serial = "";
 
             Call(form, "threeRatingToolStripMenuItem_Click", ImageItem(shown), EventArgs.Empty);
+            Assert.Equal(36, Program.def.uuid.Length);
             Assert.Equal(3L, Scalar("select myrating from backgrounds where id = " + shown.bg_id));
             Assert.Single(Requests("GET http://obnolin.com/api/rate?id=" + shown.bg_id + "&issuer=" + Program.def.uuid + "&rating=3 200"));
 
