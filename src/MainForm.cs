@@ -850,7 +850,9 @@ public class MainForm : Form
 	
 	void rejectToolStripMenuItem_Click(object sender, EventArgs e)
 	{
-		((Background)((ToolStripMenuItem)sender).Tag).setMyRating(20);	// rejected
+		// The confirmation is asked once the tray menu, whose entries are removed as it closes,
+		// has gone; a dialog opened during that is closed with it under Mono.
+		BeginInvoke(new MethodInvoker(delegate { ((Background)((ToolStripMenuItem)sender).Tag).setMyRating(20); }));	// rejected
 	}
 	
 	void notifyIcon_MouseMove(object sender, MouseEventArgs e)

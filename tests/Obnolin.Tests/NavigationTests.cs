@@ -97,12 +97,12 @@ namespace Obnolin.Tests
 
             Func<bool> answered = Answer("Reject Background", "No");
             Call(form, "rejectToolStripMenuItem_Click", ImageItem(Program.def.backgrounds.firstDisplay), EventArgs.Empty);
-            Assert.True(answered());
+            WaitFor(answered);
             Assert.Equal(second, Program.def.activeBG);
 
             answered = Answer("Reject Background", "Yes");
             Call(form, "rejectToolStripMenuItem_Click", ImageItem(Program.def.backgrounds.firstDisplay), EventArgs.Empty);
-            Assert.True(answered());
+            WaitFor(answered);
             Assert.Equal(20L, Scalar("select myrating from backgrounds where id = " + second));
             Assert.Equal((long)third, Scalar("select next_id from backgrounds where id = " + first));
             Assert.Equal(first, Program.def.activeBG);
@@ -115,8 +115,9 @@ namespace Obnolin.Tests
             form = new MainForm();
             int rejected = Program.def.activeBG;
 
-            Answer("Reject Background", "Yes");
+            Func<bool> answered = Answer("Reject Background", "Yes");
             Call(form, "rejectToolStripMenuItem_Click", ImageItem(Program.def.backgrounds.firstDisplay), EventArgs.Empty);
+            WaitFor(answered);
             Assert.NotEqual(rejected, Program.def.activeBG);
             Assert.NotEqual(0, Program.def.activeBG);
 
