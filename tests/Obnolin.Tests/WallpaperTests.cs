@@ -15,6 +15,7 @@ namespace Obnolin.Tests
 
             string bmp = DesktopWallpaper();
             Assert.Equal(Program.def.currentBmpFile, bmp);
+            Assert.Equal("1", Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop").GetValue("TileWallpaper"));
             using (Bitmap b = new Bitmap(bmp))
             {
                 Assert.Equal(SystemInformation.VirtualScreen.Size, b.Size);
