@@ -37,21 +37,19 @@ namespace Obnolin.Tests
         [Fact]
         public void WhenTheSiteIsUnreachableNoImagesAreFoundAndTheNextUpdateCanStart()
         {
-            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1/");
+            // connected, but nothing answers
             System.Net.IWebProxy proxy = System.Net.WebRequest.DefaultWebProxy;
             System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:1/");
             try
             {
                 FeedsController.updateFeedsInBackground();
                 WaitFor(() => Program.def.statusMessage == "No images found");
-                Environment.SetEnvironmentVariable("http_proxy", Proxy);
-                System.Net.WebRequest.DefaultWebProxy = proxy;
-                UpdateFeeds();
             }
             finally
             {
                 System.Net.WebRequest.DefaultWebProxy = proxy;
             }
+            UpdateFeeds();
             Assert.Equal(3L, Count("from feeds"));
         }
     }
