@@ -24,14 +24,15 @@ class Handler(BaseHTTPRequestHandler):
         return (url.hostname or self.headers.get('Host', '').split(':')[0]), url.path, url.query
 
     def answer(self, code, body=b'', kept=''):
+        # logged before the answer goes out, so the log holds every request a client saw answered
+        with open(LOG, 'a') as log:
+            log.write('%s %s %d %s\n' % (self.command, self.path, code, kept))
         self.send_response(code)
         if code == 401:
             self.send_header('WWW-Authenticate', 'Basic realm="Twitter API"')
         self.send_header('Content-Length', str(len(body)))
         self.end_headers()
         self.wfile.write(body)
-        with open(LOG, 'a') as log:
-            log.write('%s %s %d %s\n' % (self.command, self.path, code, kept))
 
     def do_GET(self):
         host, path, query = self.target()
