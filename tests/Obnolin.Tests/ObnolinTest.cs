@@ -86,6 +86,8 @@ namespace Obnolin.Tests
                 Application.DoEvents();
                 Thread.Sleep(100);
             }
+            // what the workers handed to this thread before they finished
+            Application.DoEvents();
             Assert.True(condition());
         }
 

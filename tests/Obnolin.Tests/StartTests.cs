@@ -44,7 +44,8 @@ namespace Obnolin.Tests
                 Assert.DoesNotContain("Exception", log);
                 Assert.DoesNotContain("Could not open the preferences pane", log);
                 Assert.True(File.Exists(Path.Combine(data, "dt.s3db")));
-                Assert.Contains("<value>1.0.0.0</value>", File.ReadAllText(Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Single()));
+                // the settings, upgraded to this version (the program may still be writing them)
+                WaitFor(() => File.ReadAllText(Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Single()).Contains("<value>1.0.0.0</value>"));
 
                 // the preferences window is open; its Quit Program button ends the program
                 string window = Run("xdotool", "search --name \"^Obnolin Settings$\"", home);
