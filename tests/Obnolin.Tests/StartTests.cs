@@ -11,12 +11,11 @@ namespace Obnolin.Tests
 {
     public class StartTests : ObnolinTest
     {
-        static string Run(string command, string arguments, string home)
+        static string Run(string command, string arguments)
         {
             ProcessStartInfo info = new ProcessStartInfo(command, arguments);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
-            info.EnvironmentVariables["HOME"] = home;
             Process p = Process.Start(info);
             string output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
@@ -48,9 +47,9 @@ namespace Obnolin.Tests
                 WaitFor(() => File.ReadAllText(Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Single()).Contains("<value>1.0.0.0</value>"));
 
                 // the preferences window is open; its Quit Program button ends the program
-                string window = Run("xdotool", "search --name \"^Obnolin Settings$\"", home);
+                string window = Run("xdotool", "search --name \"^Obnolin Settings$\"");
                 Assert.NotEmpty(window);
-                Run("xdotool", "mousemove --window " + window.Split('\n')[0] + " 57 444 click 1", home);
+                Run("xdotool", "mousemove --window " + window.Split('\n')[0] + " 57 444 click 1");
                 Assert.True(obnolin.WaitForExit(20000));
                 Assert.Equal(0, obnolin.ExitCode);
             }
