@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -67,6 +68,21 @@ namespace Obnolin.Tests
             Assert.Single(sent);
             Assert.Contains("to=pcsupport%40obnolin.example&from=ann%40example.com&name=anonymous&message=System.InvalidOperationException%3a+it+broke", sent[0]);
             Assert.Contains("a+line+of+the+log", sent[0]);
+        }
+
+        [Fact]
+        public void TheCrashReportIsSentWithoutSettings()
+        {
+            // start-up failed before Program.Main made the settings
+            Program.def = null;
+            FeedbackForm feedback = FeedbackForm.GetInstance(new IOException("it broke"));
+            Field<TextBox>(feedback, "emailTextBox").Text = "ann@example.com";
+
+            // Send's own work; its message box would run the timers of the tests' other forms
+            Assert.True((bool)typeof(FeedbackForm).GetMethod("send", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(feedback, null));
+            string[] sent = Requests("POST http://www.obnolin.example/feedback 200");
+            Assert.Single(sent);
+            Assert.Contains("to=pcsupport%40obnolin.example&from=ann%40example.com&name=anonymous", sent[0]);
         }
     }
 }
