@@ -173,7 +173,10 @@ namespace Obnolin {
                 Program.def.statusMessage = "Feed updates cancelled";
             } else if (e.Error != null) {
                 DTSettings.log(e.Error.Message, "Error updating feeds (backgroundUpdatesComplete)");
-            } else if (!Program.def.pausedFlag) {
+            } else if (Program.def.pausedFlag) {
+                // paused: the update is done, but the wallpaper stays as it is
+                Program.def.statusMessage = "Feed update completed " + DateTime.Now.ToString();
+            } else {
                 Program.def.nextFeedUpdate = DateTime.Now.AddHours(8);
                 Program.def.statusMessage = "Feed update completed " + DateTime.Now.ToString();
 

@@ -24,6 +24,19 @@ namespace Obnolin.Tests
         }
 
         [Fact]
+        public void WhilePausedTheFeedUpdateCompletesAndLeavesTheWallpaper()
+        {
+            MainForm form = new MainForm();
+            form.openPreferences();
+            Program.def.pausedFlag = true;
+            UpdateFeeds();
+
+            Assert.Equal(3, Field<CheckedListBox>(form, "categoriesListBox").Items.Count);
+            // no wallpaper was shown
+            Assert.Equal(0L, Count("from statistics"));
+        }
+
+        [Fact]
         public void OfflineTheFeedUpdateIsPostponedByOneMinute()
         {
             Offline();
