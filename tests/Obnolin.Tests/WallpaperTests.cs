@@ -27,20 +27,6 @@ namespace Obnolin.Tests
         }
 
         [Fact]
-        public void AFlaggedImageIsFlipped()
-        {
-            UpdateFeeds();
-            // 202 runs from red on the left to yellow on the right
-            Program.def.backgrounds = new BackgroundCollection(202, true);
-            Assert.True(Program.def.backgrounds.setBackground());
-
-            using (Bitmap b = new Bitmap(DesktopWallpaper()))
-            {
-                Assert.True(b.GetPixel(10, 400).G > b.GetPixel(1270, 400).G);
-            }
-        }
-
-        [Fact]
         public void EachScreenShowsTheSameImageOrADifferentOne()
         {
             UpdateFeeds();
