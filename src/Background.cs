@@ -544,11 +544,13 @@ namespace Obnolin {
                 } catch (System.UriFormatException e) {
                     message = Util.format(CultureInfo.CurrentCulture, "Invalid Url: {0} [{1}: {2}]", isUrl, e.GetType().ToString(), e.Message);
                     fileNameRetrieved = "";
+                    downloading = false;
                     return false;
                 }     
                 catch (System.ArgumentNullException e) {
                     message = Util.format(CultureInfo.CurrentCulture, "Invalid Url: {0} [{1}: {2}]", isUrl, e.GetType().ToString(), e.Message);
                     fileNameRetrieved = "";
+                    downloading = false;
                     return false;
                 }
                 // On success the absolute path is stored and saved, so the constructor's

@@ -14,13 +14,14 @@ namespace Obnolin
 {
     /// <summary>
     /// Holds one Background per screen, in the same order as Screen.AllScreens; index 0 is the
-    /// primary entry used for activeBG and statistics.
+    /// primary entry used for activeBG.
     /// </summary>
     class BackgroundCollection : CollectionBase
     {
         private string outputFilePath;
         private object padlock = new object();
         private int previousBG;
+        private bool refetching;
 
         public Background firstDisplay
         {
@@ -178,6 +179,7 @@ namespace Obnolin
                     // Any failed download aborts the whole composite and returns an empty path.
                     if (!item.download(out mesg, out message))
                     {
+                        bitmap.Dispose();
                         return ""; //there was an error... return blank back to calling method
                     }
                 }
@@ -208,6 +210,7 @@ namespace Obnolin
                     catch (Exception ex)
                     {
                 DTSettings.log(ex);
+                        bitmap.Dispose();
                         return "";
                     }
 
@@ -218,16 +221,34 @@ namespace Obnolin
 
                     try
                     {
-                        img = new Bitmap(System.Drawing.Image.FromStream(fs));
+                        using (System.Drawing.Image source = System.Drawing.Image.FromStream(fs))
+                        {
+                            img = new Bitmap(source);
+                        }
                     }
                     catch (Exception ex)
                     {
                 DTSettings.log(ex);
-                        Item(i).download(out mesg, out message);
-                        // Calls itself again after a re-download and assigns its result, but then
-                        // this pass goes on with img; if the Bitmap constructor failed, img still
-                        // holds the last value or null.
-                        outputFilePath = getBitMap();
+                        // A file that cannot be decoded is fetched again and the composite is
+                        // built anew, once; if it still cannot be decoded, the result is an empty
+                        // path.
+                        fs.Close();
+                        bitmap.Dispose();
+                        if (refetching)
+                        {
+                            return "";
+                        }
+                        refetching = true;
+                        try
+                        {
+                            Item(i).refresh();
+                            Item(i).download(out mesg, out message);
+                            return getBitMap();
+                        }
+                        finally
+                        {
+                            refetching = false;
+                        }
                     }
                     finally
                     {
@@ -283,6 +304,7 @@ namespace Obnolin
 
                     try
                     {
+                        img.Dispose();
                         img = newBitMap.Clone(cropArea, newBitMap.PixelFormat);
 
                         graphTemp = Graphics.FromImage(bitmap);
@@ -338,7 +360,7 @@ namespace Obnolin
                         if (img != null)
                         {
                             // img here is the cropped clone, disposed each pass; the decoded
-                            // source image is not disposed in this pass.
+                            // image was disposed before the crop.
                             img.Dispose(); img = null;
                         }
                         if (newBitMap != null)
@@ -408,20 +430,21 @@ namespace Obnolin
                             i = 0;
                             if (Program.def.backgrounds.firstDisplay != null)
                             {
-                                // TimeSpan.Seconds is only the 0 to 59 seconds part, not the total
-                                // seconds.
-                                i = (DateTime.Now - Util.parsedDateOrDefault(Program.def.backgrounds.firstDisplay.lastSeenDate)).Seconds;
+                                // Each screen's image gets its own row, with the whole seconds
+                                // since it was last seen.
+                                i = (int)(DateTime.Now - Util.parsedDateOrDefault(item.lastSeenDate)).TotalSeconds;
                                 cmd = Model.connection.CreateCommand();
                                 cmd.CommandText = "insert into statistics (background_id, url, display_date, duration) values (?, ?, ?, ?)";
                                 cmd.Parameters.Add("@background_id", DbType.Int64);
-                                cmd.Parameters["@background_id"].Value = Program.def.backgrounds.firstDisplay.bg_id;
+                                cmd.Parameters["@background_id"].Value = item.bg_id;
                                 cmd.Parameters.Add("@url",DbType.String);
-                                cmd.Parameters["@url"].Value = Program.def.backgrounds.firstDisplay.sourceURL;
+                                cmd.Parameters["@url"].Value = item.sourceURL;
                                 cmd.Parameters.Add("@display_date",DbType.DateTime);
-                                cmd.Parameters["@display_date"].Value = Util.parsedDateOrDefault(Program.def.backgrounds.firstDisplay.lastSeenDate);
+                                cmd.Parameters["@display_date"].Value = Util.parsedDateOrDefault(item.lastSeenDate);
                                 cmd.Parameters.Add("@duration",DbType.Int64);
                                 cmd.Parameters["@duration"].Value = i;
                                 cmd.ExecuteNonQuery();
+                                cmd.Dispose();
                                 item.save();
                             }
                         }

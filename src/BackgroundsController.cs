@@ -38,7 +38,7 @@ namespace Obnolin {
             if (!DTSettings.isRemoteSession) {
                 // An activeBG of 0 means no background is pinned, so the rotation simply advances.
                 if (Program.def.activeBG != 0) {
-                    if (Program.def.backgrounds.firstDisplay.bg_id != Program.def.activeBG) {
+                    if (Program.def.backgrounds.firstDisplay == null || Program.def.backgrounds.firstDisplay.bg_id != Program.def.activeBG) {
                         try {
                             // A pinned id whose image is not found keeps the current wallpaper
                             // instead of failing.
@@ -117,6 +117,7 @@ namespace Obnolin {
 
         public static Background getBackgroundFromBackgroundId(int id) {
             Background b = null;
+            SQLiteDataReader r = null;
             // Unknown ids return null without running the select.
             if (backgroundExists(id)) {
                 try {
@@ -127,7 +128,7 @@ namespace Obnolin {
                     // The lone ? placeholder is bound by position to this single parameter.
                     c.Parameters.Add("@id", DbType.Int64);
                     c.Parameters["@id"].Value = id;
-                    SQLiteDataReader r = c.ExecuteReader();
+                    r = c.ExecuteReader();
                     
                     if (r.HasRows) {
                         // The handle indices below follow the column order of the select. If
@@ -142,7 +143,7 @@ namespace Obnolin {
                                                 handle[2].ToString(),//feed
                                                 handle[3].ToString(),//title
                                                 (DateTime?)handle[4],
-                                                Util.parsedDateOrDefault(handle[4], DateTime.MinValue),//uploadDate
+                                                Util.parsedDateOrDefault(handle[5], DateTime.MinValue),//lastSeenDate
                                                 handle[6].ToString(),//author
                                                 float.Parse(handle[7].ToString(), CultureInfo.InvariantCulture),//rating
                                                 int.Parse(handle[8].ToString(), CultureInfo.InvariantCulture),//myRating
@@ -155,13 +156,16 @@ namespace Obnolin {
                                                 int.Parse(handle[15].ToString(), CultureInfo.InvariantCulture));//next_id
                         }
                     }
-                    r.Close();
                 } catch (DttImageNotFoundException e) {
                     DTSettings.log(e);
                     throw e;
                 } catch (Exception e) {
                     // Parse failures on any column land here, so a malformed row yields null.
                     DTSettings.log(e);
+                } finally {
+                    if (r != null) {
+                        r.Close();
+                    }
                 }
             }
             return b;

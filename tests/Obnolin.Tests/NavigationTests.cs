@@ -35,6 +35,9 @@ namespace Obnolin.Tests
         [Fact]
         public void WithNoImageAtAllNextSaysSo()
         {
+            // a later start whose active image is no longer in the database
+            Program.def.firstRun = false;
+            Program.def.activeBG = 999;
             form = new MainForm();
             Menu("nextBackground");
             Assert.Equal("You are not connected to the internet and have no local backgrounds to display", MainForm.taskbarIcon.BalloonTipText);

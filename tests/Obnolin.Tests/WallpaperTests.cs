@@ -23,7 +23,21 @@ namespace Obnolin.Tests
             int shown = Program.def.backgrounds.firstDisplay.bg_id;
             Assert.Equal(shown, Program.def.activeBG);
             Assert.NotNull(Scalar("select lastseendate from backgrounds where id = " + shown));
+            Assert.InRange(BackgroundsController.getBackgroundFromBackgroundId(shown).lastSeenDate, DateTime.Now.AddMinutes(-5), DateTime.Now);
             Assert.True(Count("from statistics where uploaded = 0 and background_id = " + shown) > 0);
+        }
+
+        [Fact]
+        public void AnImageThatCannotBeReadIsFetchedAgain()
+        {
+            UpdateFeeds();
+            Background shown = Program.def.backgrounds.firstDisplay;
+            File.WriteAllText(shown.cachePath, "not an image");
+            File.Delete(Program.def.currentBmpFile);
+
+            Assert.True(Program.def.backgrounds.setBackground());
+            Assert.True(File.Exists(DesktopWallpaper()));
+            Assert.Equal(2, Requests("GET " + shown.sourceURL + " 200").Length);
         }
 
         [Fact]
