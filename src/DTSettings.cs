@@ -676,7 +676,12 @@ namespace Obnolin
             get
             {
                 // Any key not given its own property is kept in this serialized Hashtable;
-                // setObjectForKey and valueForKey read and write it.
+                // setObjectForKey and valueForKey read and write it. The empty default reads as
+                // null, so the first read makes an empty table.
+                if (this["Binary"] == null)
+                {
+                    this["Binary"] = new System.Collections.Hashtable();
+                }
                 return (System.Collections.Hashtable) this["Binary"];
             }
             set

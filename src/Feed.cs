@@ -142,18 +142,18 @@ namespace Obnolin {
 			// total.
 			backgrounds = 0;
 			
-			// Only direct children named "item" are selected.
-			foreach (XmlElement item in rootElement.SelectNodes("item", namespaceManager)) {
+			// Only direct children named "entry" (Atom) or "item" (RSS) are selected.
+			foreach (XmlElement item in rootElement.SelectNodes(kind == FeedKind.Atom ? "entry" : "item", namespaceManager)) {
 				Background newBackground = new Background();
 				
 				// Only nodes that pass this check are saved and counted.
-				if (!(kind == FeedKind.Atom && item.Name == "entry") && !(kind == FeedKind.RSS && item.Name == "item")) {
+				if ((kind == FeedKind.Atom && item.Name == "entry") || (FeedKindIsRSS(kind) && item.Name == "item")) {
 					newBackground.title = item.SelectSingleNode("title", namespaceManager).InnerText;
 					
-					if (kind == FeedKind.RSS2 && item.SelectSingleNode("media:content", namespaceManager) != null) { // RSS2
+					if (FeedKindIsRSS(kind) && item.SelectSingleNode("media:content", namespaceManager) != null) { // RSS
 						newBackground.fullsizeUrlString = item.SelectSingleNode("media:content", namespaceManager).Attributes["url"].InnerText;
-					} else if (kind == FeedKind.Atom && (item.SelectSingleNode("link", namespaceManager) != null && item.Attributes["rel"].InnerText == "enclosure")) { // Atom
-						newBackground.fullsizeUrlString = item.SelectSingleNode("link", namespaceManager).InnerText;
+					} else if (kind == FeedKind.Atom && item.SelectSingleNode("link[@rel='enclosure']", namespaceManager) != null) { // Atom
+						newBackground.fullsizeUrlString = item.SelectSingleNode("link[@rel='enclosure']", namespaceManager).InnerText;
 					}
 					
 					// This is the fallback when no date element applies. The parsed published or

@@ -98,6 +98,7 @@ namespace Obnolin {
                             priority = 0;
                         }
 
+                        com.Dispose();
                         if (count > 0) {
                             com = Model.connection.CreateCommand();
                             com.CommandText = "update feeds set name = ?, priority = ? where url = ?";
@@ -123,6 +124,7 @@ namespace Obnolin {
 
                             com.ExecuteNonQuery();
                         }
+                        com.Dispose();
                     }
                     retValue = true;
                 }

@@ -90,6 +90,11 @@ public class MainForm : Form
 		}
 		try {
 			Background b = BackgroundsController.setNextBackground(direction);
+			// A change from the menu dismisses its "Fetching" balloon before an error balloon
+			// can take its place.
+			if (sender.GetType().IsInstanceOfType(quitToolStripMenuItem)) {
+				hideBalloonTip();
+			}
 			if (b != null) {
 				scheduleNextUpdate();
 			} else if (sender.GetType().IsInstanceOfType(quitToolStripMenuItem)) {
@@ -106,6 +111,7 @@ public class MainForm : Form
 			// Errors are logged only for changes started from a menu, not for automatic ones.
 			if (sender.GetType().IsInstanceOfType(quitToolStripMenuItem)) {
 				DTSettings.log(ex);
+				hideBalloonTip();
 			}
 		}
 	}
@@ -354,7 +360,10 @@ public class MainForm : Form
 		Program.def.autochangeFlag = autoChangeCheckbox.Checked;
 		Program.def.timerType = timerTypeCombo.SelectedIndex;
 		Program.def.selectedTimeValue = (double)timeValueSelector.Value;
-		Program.def.sameImageAllScreens = (screensCombo.SelectedIndex == 0);
+		// The combo is set only with several displays; with one, the setting stays as it is.
+		if (Program.def.multipleDisplays) {
+			Program.def.sameImageAllScreens = (screensCombo.SelectedIndex == 0);
+		}
 		Program.def.updateCheck = checkForUpdatesCheckbox.Checked;
 		Program.def.forceClear = forceClearCheckbox.Checked;
 		
@@ -439,7 +448,6 @@ public class MainForm : Form
 	{
 		showBalloonTip("Fetching next...");
 		changeBackground(sender, Direction.Next);
-		hideBalloonTip();
 	}
 
 	
@@ -447,7 +455,6 @@ public class MainForm : Form
 	{
 		showBalloonTip("Fetching previous...");
 		changeBackground(sender, Direction.Previous);
-		hideBalloonTip();
 	}
 	
 	
@@ -725,7 +732,7 @@ public class MainForm : Form
 					if (!string.IsNullOrEmpty(Program.def.backgrounds.Item(i).artistUrl)) {
 						itemlist.Add(new ToolStripMenuItem());
 						itemlist[itemlist.Count-1].Image = Properties.Resources.Obnolin;
-						itemlist[itemlist.Count-1].Text = "Visit " + (string.IsNullOrEmpty(Program.def.backgrounds.Item(i).author) ? "the "+Program.def.backgrounds.Item(i).author : Program.def.backgrounds.Item(i).author)+"'s web page";
+						itemlist[itemlist.Count-1].Text = "Visit " + (string.IsNullOrEmpty(Program.def.backgrounds.Item(i).author) ? "the artist" : Program.def.backgrounds.Item(i).author)+"'s web page";
 						itemlist[itemlist.Count-1].ToolTipText = "Click to visit "+Program.def.backgrounds.Item(i).artistUrl;
 						itemlist[itemlist.Count-1].Click += new EventHandler(titleToolStripMenuItem_Click);
 						itemlist[itemlist.Count-1].Tag = Program.def.backgrounds.Item(i);

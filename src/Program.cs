@@ -26,11 +26,6 @@ namespace Obnolin
                 // false if this is the second copy of Obnolin running
                 // we'll deal with true at the end of this
                 bool createdNew;
-                // This runs before the single-instance check, so every launch removes the log
-                // file, including a launch that exits at once as a second copy. File.Delete does
-                // not throw when the file is absent, and any other failure goes to the outer
-                // catch.
-                File.Delete(DTSettings.logFile);
                 // The named mutex is created already owned. createdNew is false when another
                 // process holds the name, and in that case Main falls through and exits without a
                 // message.
@@ -39,6 +34,11 @@ namespace Obnolin
                 // if we are the only copy running
                 if (createdNew)
                 {
+                    // Only the copy that runs starts a new log, so a second copy leaves the first
+                    // copy's log alone. File.Delete does not throw when the file is absent, and
+                    // any other failure goes to the outer catch.
+                    File.Delete(DTSettings.logFile);
+
                     // create listener that saves any log info to the log file
                     Trace.AutoFlush = true;
                     Trace.Listeners.Add(new TextWriterTraceListener(DTSettings.logFile));

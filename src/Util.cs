@@ -73,6 +73,10 @@ namespace Obnolin {
             Type t = objectToInspect.GetType();
             System.Reflection.PropertyInfo[] pInfo = t.GetProperties();
             foreach (System.Reflection.PropertyInfo p in pInfo) {
+                // An indexer has no single value to list.
+                if (p.GetIndexParameters().Length > 0) {
+                    continue;
+                }
                 properties = properties + p.Name + ": " + p.GetValue(objectToInspect, null) + "\n";
             }
             return properties;
@@ -110,7 +114,7 @@ namespace Obnolin {
                 DTSettings.log(template);
                 
                 foreach (var o in objects) {
-                    DTSettings.log("     " + o.ToString());
+                    DTSettings.log("     " + o);
                 }
             }
             return template;

@@ -110,8 +110,7 @@ namespace Obnolin
                     DTSettings.log(e);
 
                     // Only this exact SQLite message schedules the database for deletion on the
-                    // next start; other errors are logged and the possibly unopened connection is
-                    // still returned.
+                    // next start; other errors are logged and passed on to the caller.
                     if (e.Message.Contains("The database disk image is malformed\r\nmalformed database schema"))
                     {
                         Program.def.removeDatabase = true;
@@ -128,6 +127,7 @@ namespace Obnolin
 
                         throw new DttException(e.Message, null);
                     }
+                    throw;
                 }
 
                 return c;
@@ -544,11 +544,12 @@ namespace Obnolin
 
         public static void submitStatistics()
         {
+            SQLiteDataReader results = null;
             try
             {
                 SQLiteCommand query = connection.CreateCommand();
                 query.CommandText = Util.format(CultureInfo.CurrentCulture, "select id, background_id, display_date, duration from statistics where (uploaded = 0) order by id");
-                SQLiteDataReader results = query.ExecuteReader();
+                results = query.ExecuteReader();
                 // We'll only grab stats *NUM_STATS_TO_POST* at a time...
                 int statsToPost = NUM_STATS_TO_POST;
                 int statsPosted = 0;
@@ -666,11 +667,17 @@ namespace Obnolin
                         }
                     }
                 }
-                results.Close();
             }
             catch (Exception e)
             {
                 DTSettings.log(e.Message, "updateStatistics:" + e.GetType().ToString());
+            }
+            finally
+            {
+                if (results != null)
+                {
+                    results.Close();
+                }
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -21,6 +22,26 @@ namespace Obnolin.Tests
                 Field<CheckedListBox>(form, "categoriesListBox").Items.Cast<object>().Select(o => o.ToString()));
             // the update check runs with it, since updateCheck is on by default
             Assert.Single(Requests("GET http://www.obnolin.example/releases/Obnolin.application 200"));
+        }
+
+        [Fact]
+        public void OlderRssFeedsAndAtomFeedsAreReadToo()
+        {
+            string home = Environment.GetEnvironmentVariable("HOME");
+            File.WriteAllText(Path.Combine(home, "rss.xml"), "<rss version=\"0.92\" xmlns:media=\"http://search.yahoo.com/mrss/\" xmlns:obnolin=\"http://obnolin.com/\"><channel><title>Old</title>"
+                + "<item><title>Harbour</title><media:content url=\"http://www.obnolin.example/images/401.jpg\" /><obnolin:id>401</obnolin:id></item></channel></rss>");
+            File.WriteAllText(Path.Combine(home, "atom.xml"), "<feed xmlns:obnolin=\"http://obnolin.com/\"><title>New</title>"
+                + "<entry><title>Square</title><link rel=\"enclosure\">http://www.obnolin.example/images/402.jpg</link><obnolin:id>402</obnolin:id></entry></feed>");
+            Model.exec("insert into feeds (url, name, use, priority) values ('file://" + home + "/rss.xml', 'Old', 1, 0), ('file://" + home + "/atom.xml', 'New', 1, 0)");
+
+            foreach (Feed feed in FeedsController.feedList())
+            {
+                feed.readFeed();
+            }
+
+            Assert.Equal(1L, Count("from backgrounds where id = 401 and sourceurl = 'http://www.obnolin.example/images/401.jpg' and title = 'Harbour'"));
+            Assert.Equal(1L, Count("from backgrounds where id = 402 and sourceurl = 'http://www.obnolin.example/images/402.jpg' and title = 'Square'"));
+            Assert.Equal(2L, Count("from feeds where backgrounds = 1"));
         }
 
         [Fact]

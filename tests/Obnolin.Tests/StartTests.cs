@@ -65,16 +65,19 @@ namespace Obnolin.Tests
         [Fact]
         public void ASecondCopyExitsAtOnce()
         {
+            DTSettings.log("the first copy's log");
             using (Mutex first = new Mutex(true, "Obnolin.exe"))
             {
                 Thread second = new Thread(() => typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
                 second.Start();
                 Assert.True(second.Join(10000));
             }
-            // Program.Main's first lines set this and remove the log; the tests' forms belong to
-            // several threads, and they log on in a new file
+            using (FileStream log = new FileStream(DTSettings.logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                Assert.Contains("the first copy's log", new StreamReader(log).ReadToEnd());
+            }
+            // Program.Main's first line sets this; the tests' forms belong to several threads
             Control.CheckForIllegalCrossThreadCalls = false;
-            OpenLog();
         }
 
         [Fact]
